@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Advertisements;
-using Base;
 using I2.Loc;
 using PlayFab;
 using PlayFab.ClientModels;

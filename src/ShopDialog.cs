@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Base;
 public class ShopDialog : Dialog
 {
     public ShopItemButton ShopItemTemplate;
@@ -15,7 +14,7 @@ public class ShopDialog : Dialog
     public override void OpenDialog()
     {
         base.OpenDialog();
-        AdManager.HideBanner();
+        Base.AdManager.HideBanner();
 
         GameAnalytics.TrackCustomEvent("ShopOpen");
 
@@ -55,7 +54,7 @@ public class ShopDialog : Dialog
 
     public void OnCloseClick()
     {
-        AdManager.ShowBanner();
+        Base.AdManager.ShowBanner();
         CloseDialog();
     }
 }

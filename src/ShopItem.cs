@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Base;
 using I2.Loc;
 
 [CreateAssetMenu(fileName = "ShopItem", menuName = "ShopItem")]

@@ -140,6 +140,7 @@ public class StoreManager : IStoreListener
 					item.OnPurchase(true);
 				}
 			}
+			Player.Instance.GetPlayerData().Purchases.Add(args.purchasedProduct.definition.id);
 		}
 
 		if (PurchaseCallbacks != null)
