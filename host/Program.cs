@@ -120,6 +120,7 @@ static class Program
             if (button != null)
                 Console.WriteLine("[" + t.name + "]" + (button.interactable ? "" : " (disabled)") + (image.sprite != null ? " (" + image.sprite.name + ")" : ""));
             if (text != null && text.text != string.Empty) Console.WriteLine(t.name + ": " + text.text.Replace("\n", "\\n"));
+            else if (image != null && button == null && image.enabled && image.color.ToString() != Color.white.ToString()) Console.WriteLine(t.name + ": " + image.color);
         }
         if (Climber.Instance)
             Console.WriteLine("climber " + Climber.Instance.name + " at " + Climber.Instance.transform.position + " " + Climber.Instance.CurrentClimbState + (Climber.Instance.Alive ? "" : " dead"));
