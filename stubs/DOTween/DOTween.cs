@@ -11,7 +11,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InBack, OutBack }
+    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, OutQuad, InBack, OutBack }
 
     public abstract class Tween
     {
@@ -56,7 +56,6 @@ namespace DG.Tweening
                 case Ease.InSine: return 1 - Mathf.Cos(t * Mathf.PI / 2);
                 case Ease.OutSine: return Mathf.Sin(t * Mathf.PI / 2);
                 case Ease.InOutSine: return -(Mathf.Cos(Mathf.PI * t) - 1) / 2;
-                case Ease.InQuad: return t * t;
                 case Ease.InBack: return c3 * t * t * t - c1 * t * t;
                 case Ease.OutBack: return 1 + c3 * (t - 1) * (t - 1) * (t - 1) + c1 * (t - 1) * (t - 1);
                 default: return 1 - (1 - t) * (1 - t);
@@ -233,7 +232,7 @@ namespace DG.Tweening
         {
             Vector3 start = Vector3.zero;
             return DOTween.Add(new Tweener(target, duration, () => start = target.localPosition, t =>
-                target.localPosition = t >= 1 ? endValue : Vector3.LerpUnclamped(start, endValue, t) + Vector3.up * jumpPower * Mathf.Abs(Mathf.Sin(t * numJumps * Mathf.PI))));
+                target.localPosition = t >= 1 ? endValue : Vector3.LerpUnclamped(start, endValue, t) + Vector3.up * jumpPower * Math.Abs(Mathf.Sin(t * numJumps * Mathf.PI))));
         }
 
         public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato, float elasticity)

@@ -14,7 +14,6 @@ namespace UnityEngine.Events
         List<UnityAction> m_Calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { m_Calls.Add(call); }
-        public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
         public void Invoke() { foreach (UnityAction call in m_Calls.ToList()) call(); }
 
         /// <summary>A copy whose calls on objects inside a cloned hierarchy call the clone's parts.</summary>
