@@ -48,6 +48,14 @@ class HostRun
         }
     }
 
+    /// <summary>A second device's run on the PlayFab file where device-a has posted 81.</summary>
+    public static HostRun SecondDevice()
+    {
+        var first = new HostRun();
+        first.Run(Start, ClimbAndFall, "tap Restart", "wait 2");
+        return new HostRun { Device = "device-b", PlayFabFile = first.PlayFabFile };
+    }
+
     /// <summary>The last screen that `show` printed.</summary>
     public static string Screen(string output)
     {

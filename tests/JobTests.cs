@@ -141,9 +141,7 @@ public class ServiceTests
     [Fact]
     public void Job08_LeaderboardListsBothDevicesAndMarksThePlayerAndCups()
     {
-        var first = new HostRun { Device = "device-a" };
-        first.Run(Start, ClimbAndFall, "tap Restart", "wait 2");
-        var second = new HostRun { Device = "device-b", PlayFabFile = first.PlayFabFile };
+        var second = SecondDevice();
         string output = second.Run(Start, "down 540 900", "up", "wait 0.4", "down 540 900", "wait 0.6", "up", "wait 3", "tap Restart", "wait 2", "tap Leaderboard", "wait 1", "show", "tap AllTime", "wait 1", "show");
         string screen = Screen(output);
         Assert.Contains("[AllTime] (disabled)", screen);
@@ -164,9 +162,7 @@ public class ServiceTests
     [Fact]
     public void Job09_OtherPlayersScoresShowAsCardsAndTheRankIndicatorPops()
     {
-        var first = new HostRun { Device = "device-a" };
-        first.Run(Start, ClimbAndFall, "tap Restart", "wait 2");
-        var second = new HostRun { Device = "device-b", PlayFabFile = first.PlayFabFile };
+        var second = SecondDevice();
         string output = second.Run(Start, "down 540 900", "show", "up", "wait 0.4", "down 540 900", "wait 0.6", "up", "wait 3", "tap Restart", "wait 2", "show");
         Assert.Contains("ScoreCard(Clone): RGBA(1.00, 0.00, 0.00, 1.00)\nCardName: ", output);
         Assert.Contains("RankText: Rank 2 today!", Screen(output));

@@ -10,8 +10,6 @@ namespace PlayFab
     public class PlayFabError
     {
         public PlayFabErrorCode Error;
-        public string ErrorMessage;
-        public override string ToString() { return Error + ": " + ErrorMessage; }
     }
 }
 
@@ -27,9 +25,9 @@ namespace PlayFab.ClientModels
 
     public class GetPlayerCombinedInfoRequestParams { public bool GetTitleData, GetUserVirtualCurrency, GetUserReadOnlyData, GetUserData, GetUserInventory, GetPlayerProfile, GetPlayerStatistics; }
     public class GetPlayerCombinedInfoRequest { public GetPlayerCombinedInfoRequestParams InfoRequestParameters; }
-    public class PlayerProfileModel { public string PlayFabId, DisplayName; }
+    public class PlayerProfileModel { public string DisplayName; }
     public class GetPlayerCombinedInfoResultPayload { public PlayerProfileModel PlayerProfile; }
-    public class GetPlayerCombinedInfoResult { public string PlayFabId; public GetPlayerCombinedInfoResultPayload InfoResultPayload; }
+    public class GetPlayerCombinedInfoResult { public GetPlayerCombinedInfoResultPayload InfoResultPayload; }
 
     public class GetTimeRequest { }
     public class GetTimeResult { public DateTime Time; }

@@ -60,7 +60,7 @@ namespace PlayFab
                 catch (ServerError e)
                 {
                     Debug.Log("PlayFab: " + e.Code + ": " + e.Message);
-                    errorCallback?.Invoke(new PlayFabError { Error = e.Code, ErrorMessage = e.Message });
+                    errorCallback?.Invoke(new PlayFabError { Error = e.Code });
                     return;
                 }
                 resultCallback?.Invoke(result);
@@ -92,10 +92,9 @@ namespace PlayFab
         {
             Call(state => new GetPlayerCombinedInfoResult
             {
-                PlayFabId = s_PlayFabId,
                 InfoResultPayload = new GetPlayerCombinedInfoResultPayload
                 {
-                    PlayerProfile = new PlayerProfileModel { PlayFabId = s_PlayFabId, DisplayName = Me(state).DisplayName ?? string.Empty }
+                    PlayerProfile = new PlayerProfileModel { DisplayName = Me(state).DisplayName ?? string.Empty }
                 }
             }, resultCallback, errorCallback);
         }

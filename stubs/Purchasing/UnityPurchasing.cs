@@ -22,7 +22,6 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id, storeSpecificId;
-        public ProductType type;
     }
 
     public class ProductMetadata
@@ -70,7 +69,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            m_Products.Add(new ProductDefinition { id = id, storeSpecificId = id, type = type });
+            m_Products.Add(new ProductDefinition { id = id, storeSpecificId = id });
             return this;
         }
     }

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public bool useGravity = true;
-        public float mass = 1;
         [NonSerialized] internal Vector3 m_Force;
 
         public void AddForceAtPosition(Vector3 force, Vector3 position)
@@ -65,7 +64,7 @@ namespace UnityEngine
             foreach (Rigidbody body in Engine.s_Components.OfType<Rigidbody>().Where(Live).ToList())
             {
                 if (body.useGravity) body.velocity += gravity * dt;
-                body.velocity += body.m_Force / body.mass * dt;
+                body.velocity += body.m_Force * dt;
                 body.m_Force = Vector3.zero;
                 body.transform.position += body.velocity * dt;
 
