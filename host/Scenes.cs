@@ -240,6 +240,7 @@ static class Scenes
         Transform canvas = canvasObject.transform;
         GameMenu menu = canvasObject.AddComponent<GameMenu>();
         gamePlay.ClimberInputHandler = Img("InputHandler", canvas).gameObject.AddComponent<InputHandler>();
+        ((RectTransform)gamePlay.ClimberInputHandler.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
 
         Tutorials tutorials = Ui("Tutorials", canvas).AddComponent<Tutorials>();
         tutorials.AimTutorial = Text("AimTutorial", tutorials.transform, "Touch and drag to aim").gameObject;
@@ -275,6 +276,7 @@ static class Scenes
 
         Overlay overlay = Img("Overlay", canvas).gameObject.AddComponent<Overlay>();
         overlay.GetComponent<Image>().enabled = false;
+        ((RectTransform)overlay.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
 
         menu.LeftButtons = (RectTransform)Ui("LeftButtons", canvas).transform;
         menu.SoundIcon = Btn("Sound", menu.LeftButtons, menu.OnSoundClick).GetComponent<Image>();

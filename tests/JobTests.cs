@@ -85,12 +85,22 @@ public class GameOverTests
     public void Job06_SecondChanceResumesBelowTheBestHeightOnceARun()
     {
         var host = new HostRun();
-        string output = host.Run(Start, ClimbAndFall, "tap SecondChance", "wait 1", "show",
+        string output = host.Run(Start, ClimbAndFall, "tap SecondChance", "wait 1.5", "show",
             "down 540 900", "up", "wait 0.4", "down 540 900", "wait 0.3", "up", "wait 3", "show");
         Assert.Contains("Ad: reward video shown", output);
         Assert.Contains("at (0.00, 7.18, 5.40)", Screen(output.Substring(0, output.LastIndexOf("--- screen"))));
         Assert.Contains("dialog GameOverDialog", Screen(output));
         Assert.DoesNotContain("[SecondChance]", Screen(output));
+    }
+
+    [Fact]
+    public void Job06_SecondChanceThroughTheUnityAdsPlacementResumesTheRun()
+    {
+        var host = new HostRun { Remote = "TutorialScore=0;AdMobRewardChance=0" };
+        string output = host.Run(Start, ClimbAndFall, "tap SecondChance", "wait 1.5", "show");
+        Assert.Contains("Ad: unity rewardedVideo shown", output);
+        Assert.DoesNotContain("dialog", Screen(output));
+        Assert.Contains("at (0.00, 7.18, 5.40) Idle", Screen(output));
     }
 
     [Fact]

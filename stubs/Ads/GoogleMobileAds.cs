@@ -1,5 +1,6 @@
-// Stand-in for the AdMob plug-in (GoogleMobileAds.Api), plain: ads load at once, a reward video
-// rewards and closes when shown, an interstitial closes, banners show and hide; each show prints.
+// Stand-in for the AdMob plug-in (GoogleMobileAds.Api), plain: ads load at once; on the frame after
+// it is shown a reward video rewards and closes, an interstitial closes; banners show and hide; each
+// show prints.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -47,8 +48,11 @@ namespace GoogleMobileAds.Api
             if (!m_Loaded) return;
             m_Loaded = false;
             Console.WriteLine("Ad: reward video shown");
-            OnAdRewarded?.Invoke(this, new Reward());
-            OnAdClosed?.Invoke(this, EventArgs.Empty);
+            UnityEngine.Engine.NextFrame(() =>
+            {
+                OnAdRewarded?.Invoke(this, new Reward());
+                OnAdClosed?.Invoke(this, EventArgs.Empty);
+            });
         }
     }
 
@@ -67,7 +71,7 @@ namespace GoogleMobileAds.Api
             if (!m_Loaded) return;
             m_Loaded = false;
             Console.WriteLine("Ad: interstitial shown");
-            OnAdClosed?.Invoke(this, EventArgs.Empty);
+            UnityEngine.Engine.NextFrame(() => OnAdClosed?.Invoke(this, EventArgs.Empty));
         }
     }
 

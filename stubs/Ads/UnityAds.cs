@@ -1,5 +1,6 @@
 // Stand-in for Unity Ads (UnityEngine.Advertisements) and Unity Monetization, plain: placements are
-// ready at once, a shown ad finishes, banners show and hide; each show prints.
+// ready at once, a shown ad finishes on the next frame (never inside Show), banners show and hide;
+// each show prints.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -34,7 +35,7 @@ namespace UnityEngine.Monetization
         public void Show(ShowAdFinishCallback finishCallback)
         {
             Console.WriteLine("Ad: unity " + placementId + " shown");
-            finishCallback?.Invoke(ShowResult.Finished);
+            Engine.NextFrame(() => finishCallback?.Invoke(ShowResult.Finished));
         }
     }
 

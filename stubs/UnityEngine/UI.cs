@@ -1,5 +1,8 @@
 // Stand-in for Unity's UI (Image, Button with onClick), events, the EventSystem's pointer events,
-// SceneManager, Unity Analytics and TextMesh Pro's text: plain holders of their state.
+// SceneManager, Unity Analytics and TextMesh Pro's text: plain holders of their state. A press
+// reaches a pointer handler only when no active, enabled Image drawn above the handler's object
+// (later in hierarchy order: roots in order, children depth-first) covers the whole screen (its
+// RectTransform at least Screen.width x Screen.height); the lift goes to the handler that took it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -61,14 +64,36 @@ namespace UnityEngine.EventSystems
 
     public static class EventSystem
     {
-        /// <summary>Sends a finger's press or lift to the active pointer handler on the screen.</summary>
+        static Component s_Pressed;
+
+        /// <summary>Sends a finger's press to the topmost active pointer handler that no full-screen
+        /// image drawn above it covers, and the lift to the handler that took the press.</summary>
         public static void Pointer(bool down, PointerEventData data)
         {
-            foreach (Component c in Engine.s_Components.ToList())
+            if (!down)
             {
-                if (c.m_Destroyed || !c.gameObject.activeInHierarchy || c is Behaviour b && !b.enabled) continue;
-                if (down && c is IPointerDownHandler d) { d.OnPointerDown(data); return; }
-                if (!down && c is IPointerUpHandler u) { u.OnPointerUp(data); return; }
+                Component pressed = s_Pressed;
+                s_Pressed = null;
+                if (pressed is IPointerUpHandler u && !pressed.m_Destroyed) u.OnPointerUp(data);
+                return;
+            }
+
+            List<GameObject> drawn = Engine.s_Roots.ToList().SelectMany(Engine.Hierarchy).ToList();
+            for (int i = drawn.Count - 1; i >= 0; i--)
+            {
+                GameObject g = drawn[i];
+                if (!g.activeInHierarchy) continue;
+                foreach (Component c in g.m_Components)
+                {
+                    if (c is IPointerDownHandler d && (!(c is Behaviour b) || b.enabled))
+                    {
+                        s_Pressed = c;
+                        d.OnPointerDown(data);
+                        return;
+                    }
+                }
+                UI.Image image = g.GetComponent<UI.Image>();
+                if (image != null && image.enabled && image.rectTransform.sizeDelta.x >= Screen.width && image.rectTransform.sizeDelta.y >= Screen.height) return;
             }
         }
     }
