@@ -32,6 +32,7 @@ public class RuleTests : IDisposable
     {
         GameValues.MinimalVideoAdSeconds = 60;
         GameValues.GlobalPriceMultiplier = 1;
+        UnityPurchasing.ApprovePurchases = false;
     }
 
     static ShopItem Item(string name, ShopItemType type, int price, float multiplier = 0, int max = 1, string productId = "")
@@ -129,9 +130,12 @@ public class RuleTests : IDisposable
     {
         ShopItem skin = Item("StoreSkin", ShopItemType.Skin, 0, productId: "store.skin");
         StoreManager store = Base.StoreManager = new StoreManager();
-        var args = new PurchaseEventArgs { purchasedProduct = new Product { definition = new ProductDefinition { id = "store.skin" } } };
-        store.ProcessPurchase(args);
-        store.ProcessPurchase(args);
+        store.InitializePurchasing();
+        Engine.Frame(1 / 60f);
+        UnityPurchasing.ApprovePurchases = true;
+        store.BuyProductID("store.skin");
+        store.BuyProductID("store.skin");
+        Engine.Frame(1 / 60f);
         Assert.Equal(1, skin.GetInventoryCount());
         Assert.True(StoreManager.IsPurchased("store.skin"));
         Assert.True(Player.Instance.MadePurchase());

@@ -21,7 +21,7 @@ namespace UnityEngine.Advertisements
 
 namespace UnityEngine.Monetization
 {
-    public enum ShowResult { Finished, Skipped, Failed }
+    public enum ShowResult { Finished, Failed }
 
     public delegate void ShowAdFinishCallback(ShowResult finishState);
 

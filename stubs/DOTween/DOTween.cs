@@ -11,7 +11,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, OutQuad, InBack, OutBack }
+    public enum Ease { Linear, InSine, OutSine, InOutSine, OutQuad, InBack, OutBack }
 
     public abstract class Tween
     {

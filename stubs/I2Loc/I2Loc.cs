@@ -16,7 +16,6 @@ namespace I2.Loc
 
     public class TermData
     {
-        public string Term;
         public string[] Languages;
     }
 
@@ -61,7 +60,7 @@ namespace I2.Loc
 
         public static TermData GetTermData(string term)
         {
-            return term != null && Terms.TryGetValue(term, out string english) ? new TermData { Term = term, Languages = new[] { english } } : null;
+            return term != null && Terms.TryGetValue(term, out string english) ? new TermData { Languages = new[] { english } } : null;
         }
 
         /// <summary>The English text with each {[NAME]} filled by the first params manager that knows NAME; null for an unknown term.</summary>

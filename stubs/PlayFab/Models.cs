@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace PlayFab
 {
-    public enum PlayFabErrorCode { Success, ConnectionError, ServiceUnavailable, NotAuthenticated, AccountNotFound, NameNotAvailable, UsernameNotAvailable, ItemNotFound }
+    public enum PlayFabErrorCode { ConnectionError, NotAuthenticated, AccountNotFound, NameNotAvailable, UsernameNotAvailable, ItemNotFound }
 
     public class PlayFabError
     {
@@ -37,7 +37,7 @@ namespace PlayFab.ClientModels
     public class GetCatalogItemsResult { public List<CatalogItem> Catalog; }
 
     public class ExecuteCloudScriptRequest { public string FunctionName; public object FunctionParameter; }
-    public class ScriptExecutionError { public string Error, Message; }
+    public class ScriptExecutionError { }
     public class ExecuteCloudScriptResult { public ScriptExecutionError Error; }
 
     public class PurchaseItemRequest { public string ItemId, VirtualCurrency; public int Price; }
@@ -47,7 +47,7 @@ namespace PlayFab.ClientModels
     public class UpdateUserTitleDisplayNameResult { public string DisplayName; }
 
     public class WriteClientPlayerEventRequest { public Dictionary<string, object> Body; public string EventName; }
-    public class WriteEventResponse { public string EventId; }
+    public class WriteEventResponse { }
 
     public class StatisticUpdate { public string StatisticName; public int Value; }
     public class UpdatePlayerStatisticsRequest { public List<StatisticUpdate> Statistics; }

@@ -111,7 +111,7 @@ namespace PlayFab
 
         public static void ExecuteCloudScript(ExecuteCloudScriptRequest request, Action<ExecuteCloudScriptResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
-            Call(state => new ExecuteCloudScriptResult { Error = new ScriptExecutionError { Error = "CloudScriptNotFound", Message = "No cloud script named " + request.FunctionName } }, resultCallback, errorCallback);
+            Call(state => new ExecuteCloudScriptResult { Error = new ScriptExecutionError() }, resultCallback, errorCallback);
         }
 
         public static void PurchaseItem(PurchaseItemRequest request, Action<PurchaseItemResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
@@ -135,7 +135,7 @@ namespace PlayFab
             Call(state =>
             {
                 state.Events.Add(s_PlayFabId + " " + request.EventName);
-                return new WriteEventResponse { EventId = state.Events.Count.ToString() };
+                return new WriteEventResponse();
             }, resultCallback, errorCallback);
         }
 

@@ -1,6 +1,7 @@
 // Stand-in for Unity's runtime services (Time, Input, Camera, Resources, RemoteSettings,
-// Application, SystemInfo, Screen, Debug), the audio, animation and effect components as plain
-// holders of their state, and the editor attributes. Settings come from environment variables.
+// Application, SystemInfo, Screen, Debug, RectTransformUtility, TextAsset), the audio, animation and
+// effect components as plain holders of their state, the editor attributes, and an Android device
+// stand-in that prints share intents. Settings come from environment variables.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -181,15 +182,13 @@ namespace UnityEngine
     public class LineRenderer : Component
     {
         public bool enabled = true;
-        public Vector3[] positions = new Vector3[2];
-        public void SetPosition(int index, Vector3 position) { positions[index] = position; }
+        public void SetPosition(int index, Vector3 position) { }
     }
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying;
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
     }
 
     public class TrailRenderer : Component
@@ -220,12 +219,11 @@ namespace UnityEngine
     /// <summary>A device stand-in for Android's Java classes: keeps an intent's parts and prints them on startActivity.</summary>
     public class AndroidJavaObject
     {
-        protected readonly string m_ClassName;
         string m_Action, m_Type;
         AndroidJavaObject m_Intent;
         readonly List<string> m_Extras = new List<string>();
 
-        public AndroidJavaObject(string className, params object[] args) { m_ClassName = className; }
+        public AndroidJavaObject(string className, params object[] args) { }
 
         public T Call<T>(string method, params object[] args)
         {
