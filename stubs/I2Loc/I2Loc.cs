@@ -116,7 +116,7 @@ namespace I2.Loc
 
         void OnEnable() { OnLocalize(); }
 
-        public void OnLocalize()
+        internal void OnLocalize()
         {
             if (!enabled || !gameObject.activeInHierarchy) return;
             string translation = LocalizationManager.GetTranslation(mTerm);

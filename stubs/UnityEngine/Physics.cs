@@ -26,12 +26,11 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center;
         public Vector3 size = Vector3.one;
 
         internal (Vector3 min, Vector3 max) Bounds(float grow)
         {
-            Vector3 c = transform.TransformPoint(center);
+            Vector3 c = transform.position;
             Vector3 s = Vector3.Scale(size, transform.lossyScale);
             Vector3 half = new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)) / 2 + Vector3.one * grow;
             return (c - half, c + half);

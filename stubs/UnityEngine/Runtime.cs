@@ -36,17 +36,15 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float orthographicSize = 10;
-
         public static Camera main
         {
             get { return Engine.s_Components.OfType<Camera>().FirstOrDefault(c => !c.m_Destroyed && c.enabled && c.gameObject.activeInHierarchy); }
         }
 
-        /// <summary>An orthographic view centred on the camera.</summary>
+        /// <summary>An orthographic view centred on the camera, 20 units high.</summary>
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
-            float pixelsPerUnit = Screen.height / (2 * orthographicSize);
+            float pixelsPerUnit = Screen.height / 20f;
             Vector3 offset = position - transform.position;
             return new Vector3(Screen.width / 2f + offset.x * pixelsPerUnit, Screen.height / 2f + offset.y * pixelsPerUnit, offset.z);
         }

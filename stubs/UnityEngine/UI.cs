@@ -78,7 +78,7 @@ namespace UnityEngine.EventSystems
                 return;
             }
 
-            List<GameObject> drawn = Engine.s_Roots.ToList().SelectMany(Engine.Hierarchy).ToList();
+            List<GameObject> drawn = Engine.s_Roots.SelectMany(Engine.Hierarchy).ToList();
             for (int i = drawn.Count - 1; i >= 0; i--)
             {
                 GameObject g = drawn[i];
