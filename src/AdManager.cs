@@ -119,6 +119,11 @@ public class AdManager
     private void RequestInterstitial()
     {
         string adUnitId = "YOUR_INTERSTITIAL_AD_UNIT_ID";
+        // The previous ad is destroyed before a new one is made.
+        if (this.interstitial != null)
+        {
+            this.interstitial.Destroy();
+        }
         // Initialize an InterstitialAd.
         this.interstitial = new InterstitialAd(adUnitId);
 

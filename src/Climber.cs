@@ -69,7 +69,7 @@ public class Climber : MonoBehaviour
 			
 		if (CurrentClimbState == ClimbState.Shoot)
 		{
-			Hook.Instance.transform.Translate(m_ShootDirection * HookShootSpeed * Time.deltaTime);
+			Hook.Instance.transform.Translate(m_ShootDirection * HookShootSpeed * Time.deltaTime, Space.World);
 		}
 
 		if (CurrentClimbState == ClimbState.Climb)
@@ -170,8 +170,8 @@ public class Climber : MonoBehaviour
 	void OnAiming()
 	{
 		// Dividing by dpi makes the aim drag in inches. One inch of horizontal drag gives 80
-		// degrees, clamped to ±80.
-		float fovRatio = 1f / Screen.dpi;
+		// degrees, clamped to ±80. A device that reports no dpi (0) is taken as 160.
+		float fovRatio = 1f / (Screen.dpi > 0 ? Screen.dpi : 160f);
 
 		float inputToAimRatio = fovRatio * m_ClimberInputHandler.GetInputOffset().x;
 

@@ -61,7 +61,8 @@ public class Dialog : MonoBehaviour
 
 		Sequence closeSeq = DOTween.Sequence();
 		closeSeq.Append(transform.DOScale(0.0f, 0.3f).SetEase(Ease.InBack));
-		closeSeq.AppendCallback(OnDialogClosed);
+		// A dialog reopened before the shrink ends stays open.
+		closeSeq.AppendCallback(() => { if (!opened) OnDialogClosed(); });
 
 		if (Overlay)
 		{

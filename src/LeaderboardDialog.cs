@@ -57,11 +57,14 @@ public class LeaderboardDialog : Dialog
     {
         base.OpenDialog();
 
-        m_Loading = false;
+        // A reopen while a request is in flight lets that load finish instead of starting a
+        // second one into the same pool.
+        if (!m_Loading)
+        {
+            ResetEntries();
 
-        ResetEntries();
-
-        LoadDailyScores();
+            LoadDailyScores();
+        }
 
         Base.AdManager.HideBanner();
     }

@@ -59,6 +59,11 @@ public class LoadingDialog : MonoBehaviour
         PlayFabManager.OnLogin -= OnPlayfabLoginResult;
     }
 
+    private void OnDestroy()
+    {
+        RemoteSettings.Completed -= RemoteSettingsUpdateCompleted;
+    }
+
     public void OpenPrivacyPolicy()
     {
         Application.OpenURL("http://studio.example/Privacy-Policy/");

@@ -127,7 +127,7 @@ public class PlayFabManager
 			return;
 		}
 
-		if (m_CombinedInfo.PlayerProfile.DisplayName == string.Empty)
+		if (string.IsNullOrEmpty(m_CombinedInfo.PlayerProfile.DisplayName))
 		{
 			UpdateDisplayName(GetRandomName());
 		}
@@ -154,7 +154,7 @@ public class PlayFabManager
 
 	public static DateTime GetServerTime()
 	{
-		if (m_Synced)
+		if (m_Synced && m_SyncedServerTime != default(DateTime))
 		{
 			float delta = Time.realtimeSinceStartup - m_RealTimeSinceStartOnSync;
 			DateTime trueTime = m_SyncedServerTime.AddSeconds(delta);

@@ -162,6 +162,9 @@ public class ShopItem : ScriptableObject
 
         if (success)
         {
+            // the paid price, before the count raises it
+            string price = GetPriceString();
+
             // if the item state is null this is the first time we're purchasing the item
             if (GetState() == null)
             {
@@ -173,7 +176,7 @@ public class ShopItem : ScriptableObject
             GameAnalytics.TrackCustomEvent("ItemPurchase", new Dictionary<string, object>
             {
                 {"key", name },
-                {"price", GetPriceString() },
+                {"price", price },
                 {"count", m_State.ItemCount }
             });
         }

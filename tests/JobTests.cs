@@ -32,14 +32,17 @@ public class StartAndClimbTests
         Assert.Contains("Aim", Screen(climbing));
         Assert.Contains("dialog GameOverDialog", Screen(output));
         Assert.Contains("GameOverScore: 81", Screen(output));
+
+        string aimed = new HostRun().Run(Start, "down 540 900", "move 500 900", "wait 0.1", "up", "wait 0.3", "down 500 900", "wait 0.3", "show");
+        Assert.Matches("at \\(-0\\.\\d\\d, 0\\.\\d\\d, 5.40\\) Climb", Screen(aimed));
     }
 
     [Fact]
     public void Job03_UngrabbableObstacleFailsTheGrabAndImpassableOneDropsTheHook()
     {
         var host = new HostRun();
-        string output = host.Run(Start, "down 540 900", "move 510 900", "wait 0.1", "up", "wait 0.35", "down 540 900", "wait 0.2", "show",
-            "up", "wait 1", "down 540 900", "move 570 900", "wait 0.1", "up", "wait 0.5", "show");
+        string output = host.Run(Start, "down 540 900", "move 480 900", "wait 0.1", "up", "wait 0.35", "down 540 900", "wait 0.2", "show",
+            "up", "wait 1", "down 540 900", "move 600 900", "wait 0.1", "up", "wait 0.5", "show");
         Assert.Contains("at (0.00, 0.00, 5.40) Idle", Screen(output.Substring(0, output.LastIndexOf("--- screen"))));
         Assert.Contains(" Idle", Screen(output));
     }
@@ -152,12 +155,15 @@ public class ServiceTests
     public void Job08_LeaderboardListsBothDevicesAndMarksThePlayerAndCups()
     {
         var second = SecondDevice();
-        string output = second.Run(Start, "down 540 900", "up", "wait 0.4", "down 540 900", "wait 0.6", "up", "wait 3", "tap Restart", "wait 2", "tap Leaderboard", "wait 1", "show", "tap AllTime", "wait 1", "show");
-        string screen = Screen(output);
+        string output = second.Run(Start, "down 540 900", "up", "wait 0.4", "down 540 900", "wait 0.6", "up", "wait 3", "tap Restart", "wait 2", "tap Leaderboard", "wait 1", "show", "tap AllTime", "wait 1", "show",
+            "tap Close", "tap Leaderboard", "tap Close", "tap Leaderboard", "wait 1", "show");
+        string screen = Screen(output.Substring(0, output.LastIndexOf("--- screen")));
         Assert.Contains("[AllTime] (disabled)", screen);
         Assert.Contains("Position: 1\nName: ", screen);
         Assert.Contains("EntryScore: 81\nCup: RGBA(1.00, 0.84, 0.00, 1.00)", screen);
         Assert.Matches("Entry\\(Clone\\): RGBA\\(0.50, 1.00, 0.50, 1.00\\)\nPosition: 2\nName: \\w+\nEntryScore: [1-7]\\d\nCup: RGBA\\(0.75", screen);
+        Assert.Contains("dialog LeaderboardDialog", Screen(output));
+        Assert.Equal(1, Count(Screen(output), "Position: 2\n"));
     }
 
     [Fact]

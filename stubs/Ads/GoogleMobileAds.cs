@@ -73,6 +73,8 @@ namespace GoogleMobileAds.Api
             Console.WriteLine("Ad: interstitial shown");
             UnityEngine.Engine.NextFrame(() => OnAdClosed?.Invoke(this, EventArgs.Empty));
         }
+
+        public void Destroy() { }
     }
 
     public class BannerView

@@ -71,10 +71,10 @@ namespace UnityEngine
             return new Vector3(local.x / scale.x, local.y / scale.y, local.z / scale.z);
         }
 
-        /// <summary>Moves in the object's own space.</summary>
-        public void Translate(Vector3 translation)
+        /// <summary>Moves along world axes (the game passes only Space.World).</summary>
+        public void Translate(Vector3 translation, Space relativeTo)
         {
-            position += rotation * translation;
+            position += translation;
         }
 
         public void Rotate(Vector3 axis, float angle)
@@ -92,6 +92,8 @@ namespace UnityEngine
             Rotate(new Vector3(x, y, z));
         }
     }
+
+    public enum Space { World }
 
     public class RectTransform : Transform
     {
