@@ -138,12 +138,12 @@ public class AdManager
 
     public bool HasInterstitialAd()
     {
-        return (this.interstitial.IsLoaded() || Monetization.IsReady("video")) && Player.Instance.ShoudlShowVideoAd();
+        return (this.interstitial.IsLoaded() || Monetization.IsReady("video")) && Player.Instance.ShouldShowVideoAd();
     }
     
     public bool ShowInterstitialAd()
     {
-        if(Player.Instance.ShoudlShowVideoAd())
+        if(Player.Instance.ShouldShowVideoAd())
         {
             if(UnityEngine.Random.Range(0.0f, 1.0f) <= GameValues.AdMobInterstitialChance && this.interstitial.IsLoaded() && !Application.isEditor)
             {

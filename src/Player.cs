@@ -128,7 +128,7 @@ public class Player
 	{
 	}
 	
-    public bool ShoudlShowVideoAd()
+    public bool ShouldShowVideoAd()
     {
         return !m_PlayerData.MadePurchase && m_GamePlaysSinceLastAd >= GameValues.MinimalVideoAdGameplays && (DateTime.Now - m_TimeSinceLastAd).TotalSeconds >= GameValues.MinimalVideoAdSeconds;
     }

@@ -87,14 +87,14 @@ public class RuleTests : IDisposable
     {
         GameValues.MinimalVideoAdSeconds = 0;
         Player player = Player.Instance;
-        Assert.False(player.ShoudlShowVideoAd());
+        Assert.False(player.ShouldShowVideoAd());
         player.OnGameOver(new GameplayStats());
-        Assert.True(player.ShoudlShowVideoAd());
+        Assert.True(player.ShouldShowVideoAd());
         player.OnInterstitialShown();
-        Assert.False(player.ShoudlShowVideoAd());
+        Assert.False(player.ShouldShowVideoAd());
         player.OnGameOver(new GameplayStats());
         player.SetMadePurchase();
-        Assert.False(player.ShoudlShowVideoAd());
+        Assert.False(player.ShouldShowVideoAd());
     }
 
     [Fact]
