@@ -75,8 +75,7 @@ public class AdManager
         
         if(Monetization.IsReady("rewardedVideo"))
         {
-            ShowAdPlacementContent ad = null;
-            ad = Monetization.GetPlacementContent("rewardedVideo") as ShowAdPlacementContent;
+            ShowAdPlacementContent ad = Monetization.GetPlacementContent("rewardedVideo") as ShowAdPlacementContent;
             if (ad != null) {
                 ad.Show(RewardAdFinished);
                 Rewarded = false;
@@ -157,8 +156,7 @@ public class AdManager
                 RequestInterstitial();
             }
 
-            ShowAdPlacementContent ad = null;
-            ad = Monetization.GetPlacementContent("video") as ShowAdPlacementContent;
+            ShowAdPlacementContent ad = Monetization.GetPlacementContent("video") as ShowAdPlacementContent;
             if (ad != null) {
                 ad.Show(InterstitialAdFinished);
     			GameAnalytics.TrackCustomEvent("ShowAd", new Dictionary<string, object>() { { "type", "interstitial" }, { "ad_source", "unity" } });

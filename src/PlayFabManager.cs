@@ -157,8 +157,7 @@ public class PlayFabManager
 		if (m_Synced && m_SyncedServerTime != default(DateTime))
 		{
 			float delta = Time.realtimeSinceStartup - m_RealTimeSinceStartOnSync;
-			DateTime trueTime = m_SyncedServerTime.AddSeconds(delta);
-			return trueTime;
+			return m_SyncedServerTime.AddSeconds(delta);
 		}
 		else
 		{

@@ -108,8 +108,7 @@ public class ShopItem : ScriptableObject
     /// <returns></returns>
     public bool IsFull()
     {
-        bool full = GetInventoryCount() >= MaxItems;
-        return full;
+        return GetInventoryCount() >= MaxItems;
     }
 
     /// <summary>
@@ -118,8 +117,7 @@ public class ShopItem : ScriptableObject
     /// <returns></returns>
     public bool IsRealMoneyPurchase()
     {
-        bool realMoney = StoreProductId != string.Empty;
-        return realMoney;
+        return StoreProductId != string.Empty;
     }
 
     /// <summary>
@@ -214,8 +212,7 @@ public class ShopItem : ScriptableObject
     /// <returns></returns>
     public bool IsSingleUseCategory()
     {
-        bool single = UseCategory != ShopItemUseCategory.None;
-        return single;
+        return UseCategory != ShopItemUseCategory.None;
     }
     /// <summary>
     /// If can be purchased already. This is true by default
