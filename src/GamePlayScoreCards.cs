@@ -68,13 +68,13 @@ public class GamePlayScoreCards : MonoBehaviour
 		// Starting at int.MaxValue lets the first entry always pass. After that, an entry within
 		// 15 of the last shown value is skipped unless it is the local player. For example, 100,
 		// 90, 80 shows 100 and 80.
-		int aggregatedValues	= int.MaxValue;
+		int lastShownValue	= int.MaxValue;
 		for (int i=0; i<m_Leaderboard.Count; i++)
 		{
-			if (aggregatedValues - m_Leaderboard[i].StatValue > 15 || m_Leaderboard[i].PlayFabId == PlayFabManager.PlayFabId)
+			if (lastShownValue - m_Leaderboard[i].StatValue > 15 || m_Leaderboard[i].PlayFabId == PlayFabManager.PlayFabId)
 			{
 				m_ScoreCards[m_UsedCardsCount].SetEntry(m_Leaderboard[i]);
-				aggregatedValues	= m_Leaderboard[i].StatValue;
+				lastShownValue	= m_Leaderboard[i].StatValue;
 				m_UsedCardsCount++;
 
 				if (m_UsedCardsCount == m_ScoreCards.Count)		// can't show more then our template offers
