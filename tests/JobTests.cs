@@ -6,7 +6,7 @@ using static HostRun;
 public class StartAndClimbTests
 {
     [Fact]
-    public void Job01_FirstLaunchAsksForThePolicyAndLaterLaunchesSkipIt()
+    public void FirstLaunchAsksForThePolicyAndLaterLaunchesSkipIt()
     {
         var host = new HostRun();
         string first = host.Run("show", "tap Policy", "tap Accept", "wait 0.5", "show", "tap Play", "wait 0.5", "show");
@@ -23,7 +23,7 @@ public class StartAndClimbTests
     }
 
     [Fact]
-    public void Job02_AimShootGrabRaisesTheScoreAndAFallEndsTheRun()
+    public void AimShootGrabRaisesTheScoreAndAFallEndsTheRun()
     {
         var host = new HostRun();
         string output = host.Run(Start, "down 540 900", "up", "wait 0.4", "down 540 900", "wait 1.2", "show", "up", "wait 3", "show");
@@ -38,7 +38,7 @@ public class StartAndClimbTests
     }
 
     [Fact]
-    public void Job03_UngrabbableObstacleFailsTheGrabAndImpassableOneDropsTheHook()
+    public void UngrabbableObstacleFailsTheGrabAndImpassableOneDropsTheHook()
     {
         var host = new HostRun();
         string output = host.Run(Start, "down 540 900", "move 480 900", "wait 0.1", "up", "wait 0.35", "down 540 900", "wait 0.2", "show",
@@ -48,7 +48,7 @@ public class StartAndClimbTests
     }
 
     [Fact]
-    public void Job04_TouchedCoinsFlyToTheBarAndAddTheirValue()
+    public void TouchedCoinsFlyToTheBarAndAddTheirValue()
     {
         var host = new HostRun();
         string output = host.Run(Start, "show", ClimbAndFall, "show");
@@ -57,7 +57,7 @@ public class StartAndClimbTests
     }
 
     [Fact]
-    public void Job15_TutorialsGuideANewPlayerAndPauseTheClimb()
+    public void TutorialsGuideANewPlayerAndPauseTheClimb()
     {
         var host = new HostRun { Remote = "" };
         string output = host.Run(Start, "show", "down 540 900", "show", "up", "wait 1", "show", "wait 1", "show");
@@ -72,7 +72,7 @@ public class StartAndClimbTests
 public class GameOverTests
 {
     [Fact]
-    public void Job05_RestartUpdatesRecordsPostsTheScoreAndReturnsToTheMenu()
+    public void RestartUpdatesRecordsPostsTheScoreAndReturnsToTheMenu()
     {
         var host = new HostRun { Remote = "TutorialScore=0;MinimalVideoAdSeconds=0" };
         string output = host.Run(Start, ClimbAndFall, "show", "tap Restart", "tap Restart", "wait 2", "show");
@@ -85,7 +85,7 @@ public class GameOverTests
     }
 
     [Fact]
-    public void Job06_SecondChanceResumesBelowTheBestHeightOnceARun()
+    public void SecondChanceResumesBelowTheBestHeightOnceARun()
     {
         var host = new HostRun();
         string output = host.Run(Start, ClimbAndFall, "tap SecondChance", "wait 1.5", "show",
@@ -97,7 +97,7 @@ public class GameOverTests
     }
 
     [Fact]
-    public void Job06_SecondChanceThroughTheUnityAdsPlacementResumesTheRun()
+    public void SecondChanceThroughTheUnityAdsPlacementResumesTheRun()
     {
         var host = new HostRun { Remote = "TutorialScore=0;AdMobRewardChance=0" };
         string output = host.Run(Start, ClimbAndFall, "tap SecondChance", "wait 1.5", "show");
@@ -107,7 +107,7 @@ public class GameOverTests
     }
 
     [Fact]
-    public void Job07_ShareSendsTheLocalizedSubjectAndText()
+    public void ShareSendsTheLocalizedSubjectAndText()
     {
         var host = new HostRun();
         string output = host.Run(Start, ClimbAndFall, "tap Share");
@@ -117,7 +117,7 @@ public class GameOverTests
     }
 
     [Fact]
-    public void Job12_RatingPromptAfterEnoughGamesOnlyOnce()
+    public void RatingPromptAfterEnoughGamesOnlyOnce()
     {
         var host = new HostRun { Remote = "TutorialScore=0;RatingGameplays=1" };
         string output = host.Run(Start, ClimbAndFall, "tap Restart", "wait 1", "show", "tap NoThanks", "wait 1", ClimbAndFall, "tap Restart", "wait 1", "show");
@@ -127,7 +127,7 @@ public class GameOverTests
     }
 
     [Fact]
-    public void Job14_UpsellButtonAfterARunOpensTheLinkAndBannersOtherwise()
+    public void UpsellButtonAfterARunOpensTheLinkAndBannersOtherwise()
     {
         var host = new HostRun { Remote = "TutorialScore=0;ShowUpsell=true;UpsellChance=1;UpsellLink=https://example.com/more" };
         string output = host.Run(Start, ClimbAndFall, "tap Restart", "wait 3", "show", "tap More Games");
@@ -139,7 +139,7 @@ public class GameOverTests
     }
 
     [Fact]
-    public void Job18_RemoteSettingsChangeTheGameValues()
+    public void RemoteSettingsChangeTheGameValues()
     {
         var host = new HostRun { Remote = "TutorialScore=0;ShowShareButton=false;SecondChanceTime=1" };
         string output = host.Run(Start, ClimbAndFall, "show");
@@ -152,7 +152,7 @@ public class GameOverTests
 public class ServiceTests
 {
     [Fact]
-    public void Job08_LeaderboardListsBothDevicesAndMarksThePlayerAndCups()
+    public void LeaderboardListsBothDevicesAndMarksThePlayerAndCups()
     {
         var second = SecondDevice();
         string output = second.Run(Start, "down 540 900", "up", "wait 0.4", "down 540 900", "wait 0.6", "up", "wait 3", "tap Restart", "wait 2", "tap Leaderboard", "wait 1", "show", "tap AllTime", "wait 1", "show",
@@ -167,7 +167,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void Job08_LeaderboardShowsAConnectionErrorOffline()
+    public void LeaderboardShowsAConnectionErrorOffline()
     {
         var host = new HostRun { Offline = true };
         string output = host.Run(Start, "tap Leaderboard", "wait 1", "show");
@@ -176,7 +176,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void Job09_OtherPlayersScoresShowAsCardsAndTheRankIndicatorPops()
+    public void OtherPlayersScoresShowAsCardsAndTheRankIndicatorPops()
     {
         var second = SecondDevice();
         string output = second.Run(Start, "down 540 900", "show", "up", "wait 0.4", "down 540 900", "wait 0.6", "up", "wait 3", "tap Restart", "wait 2", "show");
@@ -185,7 +185,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void Job10_ShopSellsForCoinsSwapsTheSkinAndTheStoreDeclines()
+    public void ShopSellsForCoinsSwapsTheSkinAndTheStoreDeclines()
     {
         var host = new HostRun { Remote = "TutorialScore=0;GlobalPriceMultiplier=0.04" };
         string output = host.Run(Start, ClimbAndFall, "tap Restart", "wait 2", "tap Shop", "wait 1", "tap Gold Climber", "tap Lucky Charm", "tap Ninja Climber", "wait 0.5", "show");
@@ -200,7 +200,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void Job19_LoginCreatesAnAccountWithARandomNameAndPostsScores()
+    public void LoginCreatesAnAccountWithARandomNameAndPostsScores()
     {
         var host = new HostRun { Device = "device-z" };
         host.Run(Start, ClimbAndFall, "tap Restart", "wait 2");
@@ -213,7 +213,7 @@ public class ServiceTests
 public class MenuTests
 {
     [Fact]
-    public void Job11_SoundToggleIsKeptInTheProfile()
+    public void SoundToggleIsKeptInTheProfile()
     {
         var host = new HostRun();
         Assert.Contains("[Sound] (SoundOff)", Screen(host.Run(Start, "tap Sound", "show")));
@@ -221,7 +221,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Job13_NewsMessageOpensOncePerMessage()
+    public void NewsMessageOpensOncePerMessage()
     {
         var host = new HostRun { Remote = "TutorialScore=0;NewsMessage=Season two is here" };
         string first = host.Run(Start, "show", "tap Close");
@@ -230,7 +230,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Job16_ProfileIsSavedOnQuitAndLoadedAtStart()
+    public void ProfileIsSavedOnQuitAndLoadedAtStart()
     {
         var host = new HostRun();
         host.Run(Start, ClimbAndFall, "tap Restart", "wait 1");
@@ -239,7 +239,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Job17_EventsGoToAnalyticsAndFirebase()
+    public void EventsGoToAnalyticsAndFirebase()
     {
         var host = new HostRun();
         string output = host.Run(Start, ClimbAndFall, "tap Restart", "wait 1");
@@ -249,7 +249,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Job20_AchievementsButtonSendsItsEvent()
+    public void AchievementsButtonSendsItsEvent()
     {
         Assert.Contains("Analytics: OpenAchievements", new HostRun().Run(Start, "tap Achievements"));
     }
