@@ -171,9 +171,9 @@ public class Climber : MonoBehaviour
 	{
 		// Dividing by dpi makes the aim drag in inches. One inch of horizontal drag gives 80
 		// degrees, clamped to ±80. A device that reports no dpi (0) is taken as 160.
-		float fovRatio = 1f / (Screen.dpi > 0 ? Screen.dpi : 160f);
+		float inchesPerPixel = 1f / (Screen.dpi > 0 ? Screen.dpi : 160f);
 
-		float inputToAimRatio = fovRatio * m_ClimberInputHandler.GetInputOffset().x;
+		float inputToAimRatio = inchesPerPixel * m_ClimberInputHandler.GetInputOffset().x;
 
 		HookAimer.rotation = Quaternion.Euler(0.0f, 0.0f, Mathf.Clamp(-inputToAimRatio * 80.0f, -80.0f, 80.0f));
 		Hook.Instance.transform.rotation = Quaternion.Euler(0.0f, 0.0f, Mathf.Clamp(-inputToAimRatio * 80.0f, -80.0f, 80.0f));
